@@ -1,0 +1,73 @@
+using Microsoft.UI.Xaml;
+
+using PInvoke;
+
+using System;
+using System.Diagnostics;
+
+namespace Microsoft.WIC.Common
+{
+    /// <summary>
+    /// Runs the check in its constructor, before the constructor body of any derived application.
+    /// </summary>
+    public class SingleInstanceApplication : Application
+    {
+        public SingleInstanceApplication()
+        {
+            if (!CheckUniqueOrUnhide())
+            {
+                this.Exit();
+            }
+        }
+
+        /// <summary>
+        /// Compares this executable's full path case-insensitively with the main module path of
+        /// each top-level window's process.
+        /// </summary>
+        protected bool CheckUniqueOrUnhide()
+        {
+            string fullPath = null;
+
+            // Get a handle to the current process so that we can compare it when we get to it.
+            Process current = Process.GetCurrentProcess();
+            fullPath = current.MainModule.FileName;
+
+            return User32.EnumWindows(
+                   (IntPtr hWnd, IntPtr lParam) =>
+                   {
+                       IntPtr windowThreadProcessId = IntPtr.Zero;
+                       string sFileName = string.Empty;
+                       int currentPid;
+
+                       // Get the target window's process id
+                       User32.GetWindowThreadProcessId(hWnd, out currentPid);
+
+                       // MainModule throws for processes this one cannot open; the catch keeps one
+                       // such window from ending the enumeration.
+                       try
+                       {
+                           // Try to access the process from the pid
+                           windowThreadProcessId = WindowNative.GetProcessHandleFromHwnd(hWnd);
+                           Process windowProcess = Process.GetProcessById(currentPid);
+
+                           // Get the full path of the window's process
+                           sFileName = windowProcess.MainModule.FileName;
+
+                           // Compare process and continue enumeration if different
+                           if (string.Compare(fullPath, sFileName, true) != 0)
+                           {
+                               return true;
+                           }
+                       }
+                       catch (Exception e)
+                       {
+                           // something went wrong but it shouldn't matter heres
+                           Debug.WriteLine(String.Concat("EnumWindow Error: ", e.Message));
+                       }
+
+                       return true;
+                   },
+               IntPtr.Zero);
+        }
+    }
+}
