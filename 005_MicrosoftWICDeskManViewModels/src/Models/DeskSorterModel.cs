@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Microsoft.Toolkit.Mvvm.DependencyInjection;
+using CommunityToolkit.Mvvm.DependencyInjection;
 using Microsoft.WIC.DeskMan.Common.Helpers;
 using Microsoft.WIC.DeskMan.Common.Interfaces;
 using Microsoft.WIC.DeskMan.Common.Schema;

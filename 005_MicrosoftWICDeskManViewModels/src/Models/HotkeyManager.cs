@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Microsoft.Toolkit.Mvvm.DependencyInjection;
+using CommunityToolkit.Mvvm.DependencyInjection;
 using Microsoft.WIC.DeskMan.Common.Extensions;
 using Microsoft.WIC.DeskMan.Common.Interfaces;
 using Microsoft.WIC.DeskMan.VirtualDesktop.Services;

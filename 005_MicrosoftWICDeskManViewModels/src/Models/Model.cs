@@ -5,7 +5,7 @@ using Microsoft.WIC.DeskMan.Common.Interfaces;
 using Microsoft.WIC.DeskMan.Common.Services;
 
 using Microsoft.ApplicationInsights;
-using Microsoft.Toolkit.Mvvm.DependencyInjection;
+using CommunityToolkit.Mvvm.DependencyInjection;
 
 namespace Microsoft.WIC.DeskMan.ViewModels.Models
 {

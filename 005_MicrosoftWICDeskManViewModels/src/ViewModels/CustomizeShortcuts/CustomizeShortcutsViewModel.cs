@@ -1,4 +1,4 @@
-using Microsoft.Toolkit.Mvvm.DependencyInjection;
+using CommunityToolkit.Mvvm.DependencyInjection;
 using Microsoft.WIC.DeskMan.Common.Extensions;
 using Microsoft.WIC.DeskMan.ViewModels.Models;
 using System.Collections.Generic;

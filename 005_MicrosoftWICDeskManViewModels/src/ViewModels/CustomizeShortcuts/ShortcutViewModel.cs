@@ -1,4 +1,4 @@
-using Microsoft.Toolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.WIC.DeskMan.Common.Services;
 using Microsoft.WIC.DeskMan.ViewModels.Models;
 

@@ -1,5 +1,5 @@
 using System;
-using Microsoft.Toolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.WIC.DeskMan.Common.Schema;
 using Rectangle = Microsoft.WIC.DeskMan.Common.Schema.Rectangle<float>;
 

@@ -1,4 +1,4 @@
-using Microsoft.Toolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.WIC.DeskMan.Common.Schema;
 using System.Collections.Generic;
 using System.Linq;
