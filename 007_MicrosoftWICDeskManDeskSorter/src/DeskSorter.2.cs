@@ -128,7 +128,7 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
                 return false;
             }
 
-            var items = _desk.GetDeskItems(GetDeskItemsFlags.Name);
+            var items = _desk.GetDeskItems(GetDeskItemsFlags.Name | GetDeskItemsFlags.Position);
             var sortResults = _ruleMatcher.SortMany(items);
 
             return SortAllItems(sortResults, _activeProfile.Boxes);

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 
 [assembly: System.Runtime.Versioning.SupportedOSPlatform("windows6.1")]
@@ -40,13 +41,34 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
 
         private const int LVM_GETITEMCOUNT = 0x1004;
 
+        private const int LVM_GETITEMRECT = 0x100E;
+
+        private const int LVM_SETITEMPOSITION = 0x100F;
+
         private const int LVM_GETITEMPOSITION = 0x1010;
 
         private const int LVM_GETITEMSPACING = 0x1033;
 
+        private const int LVM_SETEXTENDEDLISTVIEWSTYLE = 0x1036;
+
+        private const int LVM_GETEXTENDEDLISTVIEWSTYLE = 0x1037;
+
+        private const int LVM_GETITEMTEXTW = 0x1073;
+
         private const int LVM_MAPINDEXTOID = 0x10B4;
 
         private const int LVS_AUTOARRANGE = 0x0100;
+
+        private const int LVS_EX_SNAPTOGRID = 0x00080000;
+
+        private const int LVIR_ICON = 1;
+
+        /// <summary>
+        /// An item's text is read into the remote buffer behind its LVITEMW, up to the buffer's end.
+        /// </summary>
+        private const int ItemTextOffset = 256;
+
+        private const int ItemTextMax = (4096 - ItemTextOffset) / sizeof(char) - 1;
 
         private readonly IItemClassifier _classifier;
 
@@ -163,6 +185,17 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
                 );
             }
             return (defViewParent, defView, sysListView);
+        }
+
+        /// <summary>
+        /// Find the desktop list view again, with its DefView and the process that hosts it
+        /// </summary>
+        /// <returns>True if the desktop list view is a window</returns>
+        public bool ReloadDesktop()
+        {
+            (_, this._defviewWnd, this._desktopWnd) = this.GetDesktopHwnd();
+            this._desktopProcessId = this.GetDesktopProcessId();
+            return PInvoke.User32.IsWindow(this._desktopWnd);
         }
 
         /// <summary>
@@ -410,6 +443,76 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
                 : GetItemNameByIndex32(process, remoteBuffer, index);
         }
 
+        [StructLayout(LayoutKind.Sequential)]
+        private struct LVITEMW64
+        {
+            public uint mask;
+            public int iItem;
+            public int iSubItem;
+            public uint state;
+            public uint stateMask;
+            public long pszText;
+            public int cchTextMax;
+            public int iImage;
+            public long lParam;
+            public int iIndent;
+            public int iGroupId;
+            public uint cColumns;
+            public long puColumns;
+            public long piColFmt;
+            public int iGroup;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct LVITEMW32
+        {
+            public uint mask;
+            public int iItem;
+            public int iSubItem;
+            public uint state;
+            public uint stateMask;
+            public int pszText;
+            public int cchTextMax;
+            public int iImage;
+            public int lParam;
+            public int iIndent;
+            public int iGroupId;
+            public uint cColumns;
+            public int puColumns;
+            public int piColFmt;
+            public int iGroup;
+        }
+
+        private unsafe string GetItemNameByIndex64(nint process, nint remoteBuffer, int index)
+        {
+            var item = new LVITEMW64 { pszText = remoteBuffer + ItemTextOffset, cchTextMax = ItemTextMax };
+            return this.GetItemText(process, remoteBuffer, index, &item, sizeof(LVITEMW64));
+        }
+
+        private unsafe string GetItemNameByIndex32(nint process, nint remoteBuffer, int index)
+        {
+            var item = new LVITEMW32 { pszText = (int)(remoteBuffer + ItemTextOffset), cchTextMax = ItemTextMax };
+            return this.GetItemText(process, remoteBuffer, index, &item, sizeof(LVITEMW32));
+        }
+
+        /// <summary>
+        /// Writes the LVITEMW to the start of the remote buffer; LVM_GETITEMTEXTW then writes the
+        /// text where its pszText points, further into the same buffer, and the text is read back.
+        /// </summary>
+        private unsafe string GetItemText(nint process, nint remoteBuffer, int index, void* item, int itemSize)
+        {
+            nuint n = 0;
+            _ = Win32.WriteProcessMemory(process, remoteBuffer, new IntPtr(item), itemSize, ref n);
+            _ = PInvoke.User32.SendMessage(this._desktopWnd, (PInvoke.User32.WindowMessage)LVM_GETITEMTEXTW, (IntPtr)index, remoteBuffer);
+
+            // One more character than the list view may write, so the text is always terminated.
+            var text = stackalloc byte[(ItemTextMax + 1) * sizeof(char)];
+            _ = Win32.ReadProcessMemory(process, remoteBuffer + ItemTextOffset, new IntPtr(text), ItemTextMax * sizeof(char), ref n);
+            text[ItemTextMax * sizeof(char)] = 0;
+            text[ItemTextMax * sizeof(char) + 1] = 0;
+            return Encoding.Unicode.GetString(text, WStringEndIndex(text));
+        }
+
         /// <summary>
         /// Map the index of an icon to its unique id
         /// </summary>
@@ -457,12 +560,23 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
         /// <param name="vPoint">Point Pointer to write data to</param>
         private unsafe void GetPositionByIndex(nint process, nint remoteBuffer, int index, Win32.POINT* vPoint)
         {
-            uint n = 0;
+            nuint n = 0;
             // LVM_GETITEMPOSITION writes into the buffer inside Explorer, because the list view
             // can only write to its own address space. The POINT is then copied back with
             // ReadProcessMemory.
             _ = PInvoke.User32.SendMessage(this._desktopWnd, (PInvoke.User32.WindowMessage)LVM_GETITEMPOSITION, (IntPtr)index, remoteBuffer);
             _ = Win32.ReadProcessMemory(process, remoteBuffer, new IntPtr(vPoint), Marshal.SizeOf(typeof(Win32.POINT)), ref n);
+        }
+
+        /// <summary>
+        /// Move the desk icon
+        /// </summary>
+        /// <param name="position">the new x,y coordinate</param>
+        /// <param name="index">the index of icon</param>
+        /// <returns>whether the list view moved it</returns>
+        public bool SetPositionByIndex(Microsoft.WIC.DeskMan.Common.Schema.Position<int> position, int index)
+        {
+            return PInvoke.User32.SendMessage(this._desktopWnd, (PInvoke.User32.WindowMessage)LVM_SETITEMPOSITION, (IntPtr)index, MakeLParam(position.X, position.Y)) != IntPtr.Zero;
         }
 
         /// <summary>
@@ -477,6 +591,23 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
             var pRect = new Win32.RECT();
             this.GetIconRectByIndex(process, remoteBuffer, index, &pRect);
             return new Microsoft.WIC.DeskMan.Common.Schema.Rectangle<int>(pRect.left, pRect.top, pRect.right, pRect.bottom);
+        }
+
+        /// <summary>
+        /// Read icon entry at index that contains its bounds
+        /// </summary>
+        /// <param name="process">Explorer process</param>
+        /// <param name="remoteBuffer">a buffer allocate in explorer process</param>
+        /// <param name="index">zero-based index of item</param>
+        /// <param name="vRect">Rect Pointer to write data to</param>
+        private unsafe void GetIconRectByIndex(nint process, nint remoteBuffer, int index, Win32.RECT* vRect)
+        {
+            nuint n = 0;
+            // LVM_GETITEMRECT reads which rectangle to return from the left member.
+            vRect->left = LVIR_ICON;
+            _ = Win32.WriteProcessMemory(process, remoteBuffer, new IntPtr(vRect), sizeof(Win32.RECT), ref n);
+            _ = PInvoke.User32.SendMessage(this._desktopWnd, (PInvoke.User32.WindowMessage)LVM_GETITEMRECT, (IntPtr)index, remoteBuffer);
+            _ = Win32.ReadProcessMemory(process, remoteBuffer, new IntPtr(vRect), sizeof(Win32.RECT), ref n);
         }
 
         /// <summary>
@@ -631,6 +762,23 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
                     : wndLong & ~LVS_AUTOARRANGE;
 
                 _ = PInvoke.User32.SetWindowLong(this._desktopWnd, PInvoke.User32.WindowLongIndexFlags.GWL_STYLE, (PInvoke.User32.SetWindowLongFlags)newWndLong);
+            }
+            return isCurrentSetOn;
+        }
+
+        /// <summary>
+        /// Set snap-to-grid parameter.
+        /// </summary>
+        /// <param name="setToOn">true to set on, false to set off</param>
+        /// <returns>the previous setting</returns>
+        public bool SetSnapToGrid(bool setToOn)
+        {
+            var exStyle = (int)PInvoke.User32.SendMessage(this._desktopWnd, (PInvoke.User32.WindowMessage)LVM_GETEXTENDEDLISTVIEWSTYLE, IntPtr.Zero, IntPtr.Zero);
+            var isCurrentSetOn = (exStyle & LVS_EX_SNAPTOGRID) != 0;
+            if (isCurrentSetOn ^ setToOn)
+            {
+                // wParam masks the extended styles to change and lParam gives their new values.
+                _ = PInvoke.User32.SendMessage(this._desktopWnd, (PInvoke.User32.WindowMessage)LVM_SETEXTENDEDLISTVIEWSTYLE, (IntPtr)LVS_EX_SNAPTOGRID, setToOn ? (IntPtr)LVS_EX_SNAPTOGRID : IntPtr.Zero);
             }
             return isCurrentSetOn;
         }

@@ -1,5 +1,6 @@
 using System;
 using Windows.Storage;
+using Microsoft.WIC.DeskMan.Common.Schema;
 
 namespace Microsoft.WIC.DeskMan.Common.Extensions
 {
@@ -18,6 +19,15 @@ namespace Microsoft.WIC.DeskMan.Common.Extensions
 
             path = path.Replace("%LocalFolder%", applicationData.LocalFolder.Path, StringComparison.OrdinalIgnoreCase);
             return Environment.ExpandEnvironmentVariables(path);
+        }
+
+        /// <summary>
+        /// True when the two rectangles share area; rectangles that only touch do not overlap.
+        /// </summary>
+        public static bool Overlaps(this Rectangle<int> rect, ref Rectangle<int> other)
+        {
+            return rect.TopLeft.X < other.BottomRight.X && other.TopLeft.X < rect.BottomRight.X
+                && rect.TopLeft.Y < other.BottomRight.Y && other.TopLeft.Y < rect.BottomRight.Y;
         }
     }
 }

@@ -7,7 +7,7 @@ namespace Microsoft.WIC.DeskMan.DeskSorter.Schema
     /// </summary>
     internal class DeskConfig
     {
-        public Rectangle<int> Area { get; set; } = null!;
+        public Rectangle<int> Area { get; set; }
 
         public Profile Profile { get; set; } = null!;
     }
