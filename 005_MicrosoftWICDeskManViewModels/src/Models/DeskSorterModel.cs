@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using CommunityToolkit.Mvvm.DependencyInjection;
-using Microsoft.WIC.DeskMan.Common.Helpers;
 using Microsoft.WIC.DeskMan.Common.Interfaces;
 using Microsoft.WIC.DeskMan.Common.Schema;
 using Microsoft.WIC.DeskMan.Common.Services;

@@ -195,7 +195,7 @@ namespace Microsoft.WIC.DeskMan.ViewModels.ViewModels.DeskSorter
             return new ObservableCollection<BoxViewModel>(boxes.Select(item => new BoxViewModel(item)));
         }
 
-        private SolidColorBrush _getBoxColor(Windows.UI.Color color, double opacity)
+        private SolidColorBrush _getBoxColor(global::Windows.UI.Color color, double opacity)
         {
             // The opacity becomes the alpha byte: 0.5 gives 127 (truncated), 1.0 gives 255. The
             // caller's colour is a copy, so it is left unchanged.
@@ -228,6 +228,7 @@ namespace Microsoft.WIC.DeskMan.ViewModels.ViewModels.DeskSorter
             if (file != null)
             {
                 CustomizeBackgroundImage = new ImageProfile(file.Path);
+                ImageCustomizeProfile = CustomizeBackgroundImage;
             }
         }
 
