@@ -15,6 +15,12 @@ namespace Microsoft.WIC.Common
         Window,
         Microsoft.WIC.DeskMan.Common.Interfaces.IBaseWindow
     {
+        /// <summary>
+        /// The private message by which the notification app reports a menu choice; wParam holds
+        /// the item id.
+        /// </summary>
+        public const int WM_DESKMAN_MENU = (int)WindowMessage.WM_APP + 1;
+
         private IntPtr m_originalWndProc;
         private IntPtr m_windowHandle;
 
@@ -39,6 +45,28 @@ namespace Microsoft.WIC.Common
                                     m_windowHandle,
                                     WindowLongIndexFlags.GWLP_WNDPROC,
                                     Marshal.GetFunctionPointerForDelegate(m_wndProc));
+        }
+
+        /// <summary>
+        /// Raises Hotkey, Closing and Menu for their messages; a close only raises Closing, so the
+        /// window stays. Every other message goes to the original procedure.
+        /// </summary>
+        private IntPtr WndProc(IntPtr hWnd, WindowMessage msg, IntPtr wParam, IntPtr lParam)
+        {
+            switch (msg)
+            {
+                case WindowMessage.WM_HOTKEY:
+                    Hotkey?.Invoke(this, (int)wParam);
+                    return IntPtr.Zero;
+                case WindowMessage.WM_CLOSE:
+                    Closing?.Invoke(this, null);
+                    return IntPtr.Zero;
+                case (WindowMessage)WM_DESKMAN_MENU:
+                    Menu?.Invoke(this, (int)wParam);
+                    return IntPtr.Zero;
+                default:
+                    return WindowNative.CallWindowProc(m_originalWndProc, hWnd, (uint)msg, wParam, lParam);
+            }
         }
 
         public void HideWindow()

@@ -32,7 +32,8 @@ namespace Microsoft.WIC.Common
             Process current = Process.GetCurrentProcess();
             fullPath = current.MainModule.FileName;
 
-            return User32.EnumWindows(
+            var unique = true;
+            User32.EnumWindows(
                    (IntPtr hWnd, IntPtr lParam) =>
                    {
                        IntPtr windowThreadProcessId = IntPtr.Zero;
@@ -58,6 +59,14 @@ namespace Microsoft.WIC.Common
                            {
                                return true;
                            }
+
+                           // A window of another instance: ask it to show itself (menu id 3 only
+                           // shows the window), and this instance exits.
+                           if (currentPid != current.Id)
+                           {
+                               User32.PostMessage(hWnd, (User32.WindowMessage)BaseWindow.WM_DESKMAN_MENU, (IntPtr)3, IntPtr.Zero);
+                               unique = false;
+                           }
                        }
                        catch (Exception e)
                        {
@@ -68,6 +77,7 @@ namespace Microsoft.WIC.Common
                        return true;
                    },
                IntPtr.Zero);
+            return unique;
         }
     }
 }
