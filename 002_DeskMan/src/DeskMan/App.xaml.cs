@@ -48,6 +48,11 @@ namespace DeskMan
 
         protected override void OnLaunched(Microsoft.UI.Xaml.LaunchActivatedEventArgs args)
         {
+            if (IsExiting)
+            {
+                return;
+            }
+
             // main window
             m_window = new MainWindow();
             var hwin = m_window.Hwnd;

@@ -12,10 +12,16 @@ namespace Microsoft.WIC.Common
     /// </summary>
     public class SingleInstanceApplication : Application
     {
+        /// <summary>
+        /// Set when another instance runs: Exit does not stop the derived start-up, which checks this.
+        /// </summary>
+        protected bool IsExiting { get; private set; }
+
         public SingleInstanceApplication()
         {
             if (!CheckUniqueOrUnhide())
             {
+                IsExiting = true;
                 this.Exit();
             }
         }
