@@ -398,7 +398,7 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
             }
             finally
             {
-                _ = Win32.VirtualFreeEx(process, remoteBuffer, 4096, Win32.FreeType.Release);
+                _ = Win32.VirtualFreeEx(process, remoteBuffer, 0, Win32.FreeType.Release);
                 _ = Win32.CloseHandle(process);
             }
         }
@@ -532,7 +532,7 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
         {
             (var process, var remoteBuffer) = this.AllocInProcess(this.DesktopProcessId, 4096);
             var position = this.GetPositionByIndex(process, remoteBuffer, index);
-            _ = Win32.VirtualFreeEx(process, remoteBuffer, 4096, Win32.FreeType.Release);
+            _ = Win32.VirtualFreeEx(process, remoteBuffer, 0, Win32.FreeType.Release);
             _ = Win32.CloseHandle(process);
             return position;
         }
@@ -865,7 +865,7 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
                                 this.DesktopProcessId
                             );
             var allocType = Win32.AllocationType.Commit | Win32.AllocationType.Reserve;
-            // Callers must release the buffer with VirtualFreeEx using the same size and then
+            // Callers must release the buffer with VirtualFreeEx (size 0 with Release) and then
             // close the handle. GetPositionByIndex does this without a try/finally, so an
             // exception would leak both.
             var remoteBuffer = Win32.VirtualAllocEx(process, IntPtr.Zero, allocSize, allocType, Win32.MemoryProtection.READWRITE);
