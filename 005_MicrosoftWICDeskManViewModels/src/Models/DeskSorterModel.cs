@@ -119,6 +119,7 @@ namespace Microsoft.WIC.DeskMan.ViewModels.Models
             {
                 this.UseCustomizeProfile = true;
                 _preferences.UseCustomizeProfile = true;
+                _preferences.CustomizeBackgroundImage = this.CustomizeBackgroundImage;
 
                 // Save CustomizeProfile to file
                 CustomizeProfile.SaveToFile(_preferences.CustomizeProfile);
