@@ -1,4 +1,5 @@
 using Microsoft.UI.Xaml;
+using Microsoft.WIC.DeskMan.Common;
 
 using PInvoke;
 
@@ -78,6 +79,13 @@ namespace Microsoft.WIC.Common
                        {
                            // something went wrong but it shouldn't matter heres
                            Debug.WriteLine(String.Concat("EnumWindow Error: ", e.Message));
+                       }
+                       finally
+                       {
+                           if (windowThreadProcessId != IntPtr.Zero)
+                           {
+                               _ = Win32.CloseHandle(windowThreadProcessId);
+                           }
                        }
 
                        return true;
