@@ -154,9 +154,10 @@ namespace Microsoft.WIC.DeskMan.ViewModels.Models
             {
                 // New desktop and switch to it
                 case 2:
-                    // Creates a desktop, switches to it and records it as current; the target
-                    // stays unchanged.
+                    // Creates a desktop, switches to it and records it as current; the desktop
+                    // just left becomes the target.
                     _viewModel.TryAdd(_service.SwitchDesktop(_service.CreateDesktop()));
+                    _target = _current;
                     _current = _viewModel.GetCurrentDesktop();
                     break;
 
