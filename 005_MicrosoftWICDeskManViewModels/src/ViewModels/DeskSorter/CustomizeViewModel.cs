@@ -64,9 +64,9 @@ namespace Microsoft.WIC.DeskMan.ViewModels.ViewModels.DeskSorter
                 {
                     boxProfile.Color = v.Color;
                 }
-                // The preview keeps the opacity already stored, so changing colour does not reset
-                // transparency.
-                BoxColor = _getBoxColor(value.Color, _model.CustomizeProfile.Boxes[0].Opacity);
+                // The preview keeps the opacity already set, so changing colour does not reset
+                // transparency, even with no box left.
+                BoxColor = _getBoxColor(value.Color, (double)_opacity / 100);
             });
         }
 
