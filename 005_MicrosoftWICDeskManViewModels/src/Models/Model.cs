@@ -34,8 +34,7 @@ namespace Microsoft.WIC.DeskMan.ViewModels.Models
 
             try
             {
-                // A false result stops setup; an exception is only logged, and setup goes on with
-                // whatever Prefrences then holds.
+                // A false result stops setup; an exception is logged and stops it too.
                 if (!_service.Initialize())
                 {
                     return false;
@@ -45,6 +44,7 @@ namespace Microsoft.WIC.DeskMan.ViewModels.Models
             {
                 _logger.LogCritical(e, "Failed to initialize service");
                 _telemetryClient.TrackException(e);
+                return false;
             }
 
             _preferences = _service.Prefrences;
