@@ -210,8 +210,9 @@ namespace Microsoft.WIC.DeskMan.ViewModels.ViewModels.DeskSorter
                 }
 
                 // The catch-all row, with an empty keyword, is always checked and always appended
-                // last. This runs even when the loop above has already failed.
-                if(_otherNamePatternRuleItem.TargetBox == null)
+                // last; with no boxes there is none, which fails as a row with no box. This runs
+                // even when the loop above has already failed.
+                if(_otherNamePatternRuleItem?.TargetBox == null)
                 {
                     HasErr = true;
                     ErrMsg = HAS_NO_BOX_ERR_MSG;
@@ -272,7 +273,8 @@ namespace Microsoft.WIC.DeskMan.ViewModels.ViewModels.DeskSorter
             var ruleList = _model.CustomizeProfile.Rules.Where(item => item.RuleType == RuleType.Pattern && item.Param1 != string.Empty);
             var boxes = _model.CustomizeProfile.Boxes;
 
-            // Returns null when there are neither keyword rules nor boxes.
+            // Returns an empty list when there are neither keyword rules nor boxes, so rows can
+            // still be added once a box exists.
             if (ruleList.Count() > 0)
             {
                 return new ObservableCollection<RuleItemViewModel>(
@@ -285,7 +287,7 @@ namespace Microsoft.WIC.DeskMan.ViewModels.ViewModels.DeskSorter
                 return new ObservableCollection<RuleItemViewModel>() { new RuleItemViewModel(initRule, boxes) };
             }
 
-            return null;
+            return new ObservableCollection<RuleItemViewModel>();
         }
 
         private RuleItemViewModel _getOtherNamePatternRuleItem()
