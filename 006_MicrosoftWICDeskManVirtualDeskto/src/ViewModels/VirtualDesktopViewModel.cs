@@ -107,8 +107,9 @@ namespace Microsoft.WIC.DeskMan.VirtualDesktop.ViewModels
             if (Desktops.Count > 1 && Desktops.Any(x => x.Id == desktop.Id))
             {
                 // Must be read before anything is removed, since removing the current desktop
-                // changes what the shell reports as current.
-                var current = GetCurrentDesktop();
+                // changes what the shell reports as current. A current desktop not yet listed is
+                // taken by its id.
+                var current = GetCurrentDesktop() ?? new VirtualDesktopModel() { Id = _service.GetCurrentDesktopId() };
 
                 // When current and removing desktops are the same
                 if (desktop.Id == current.Id)
@@ -123,13 +124,14 @@ namespace Microsoft.WIC.DeskMan.VirtualDesktop.ViewModels
                     {
                         // Gets a targeted virtual desktop as a fallback
                         var fallback = Desktops.FirstOrDefault(x => x.IsTargeted);
-                        // Once the removal branch above has run, the same desktop is passed to the
-                        // service again on the next line; the list is only reloaded afterwards.
                         _service.RemoveDesktop(desktop, fallback);
                     }
                 }
-                // Normal case
-                _service.RemoveDesktop(desktop, current);
+                else
+                {
+                    // Normal case
+                    _service.RemoveDesktop(desktop, current);
+                }
                 // Rebuilding the list picks up the shell's new order and renumbers the default
                 // names.
                 RefreshDesktops();
@@ -176,9 +178,8 @@ namespace Microsoft.WIC.DeskMan.VirtualDesktop.ViewModels
                         if (i + 1 != result)
                         {
                             // Renumbers by position: a desktop at position 2 named "桌面 5" becomes
-                            // "Desktop 2". A name whose number already matches its position keeps
-                            // its "桌面" form.
-                            desktops[i].Name = $"Desktop {i + 1}";
+                            // "桌面 2", so it stays a default name.
+                            desktops[i].Name = $"桌面 {i + 1}";
                         }
                     }
                 }
