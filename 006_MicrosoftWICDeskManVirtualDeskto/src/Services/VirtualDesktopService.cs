@@ -264,7 +264,8 @@ namespace Microsoft.WIC.DeskMan.VirtualDesktop.Services
                     return new VirtualDesktopModel()
                     {
                         Id = desktop.GetId(),
-                        Name = GetDesktopName(desktop.GetId().ToString(), _manager.GetCount())
+                        Name = GetDesktopName(desktop.GetId().ToString(), _manager.GetCount()),
+                        Index = _manager.GetCount()
                     };
                 }
             }
@@ -274,7 +275,8 @@ namespace Microsoft.WIC.DeskMan.VirtualDesktop.Services
                 var result = new VirtualDesktopModel()
                 {
                     Id = desktop.GetId(),
-                    Name = GetDesktopName(desktop.GetId().ToString(), _manager.GetCount())
+                    Name = GetDesktopName(desktop.GetId().ToString(), _manager.GetCount()),
+                    Index = _manager.GetCount()
                 };
                 // With no target, a new desktop is created and switched to; the model is built
                 // before the switch.
