@@ -164,8 +164,7 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
             var defView = PInvoke.User32.FindWindowEx(defViewParent, IntPtr.Zero, "SHELLDLL_DefView", null);
             var sysListView = PInvoke.User32.FindWindowEx(defView, IntPtr.Zero, "SysListView32", "FolderView");
             // When the shell window has no DefView child, every top-level window is searched. The
-            // last window that has one wins. defView itself is not updated here, so it stays zero
-            // in the result.
+            // last window that has one wins, with its DefView.
             if (defView == IntPtr.Zero)
             {
                 PInvoke.User32.EnumWindows(
@@ -177,6 +176,7 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
                             // This search matches any SysListView32 child, while the direct lookup
                             // above also requires the caption "FolderView".
                             sysListView = PInvoke.User32.FindWindowEx(p, IntPtr.Zero, "SysListView32", null);
+                            defView = p;
                             defViewParent = hWnd;
                         }
                         return true;
@@ -671,7 +671,7 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
             // change uses the new style.
             this.SetWallpaperSettings(style);
             var sb = Marshal.StringToBSTR(wallpaperPath);
-            _ = PInvoke.User32.SystemParametersInfo(
+            var result = PInvoke.User32.SystemParametersInfo(
                PInvoke.User32.SystemParametersInfoAction.SPI_SETDESKWALLPAPER,
                0,
                sb,
@@ -679,8 +679,8 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
                );
             // Frees the BSTR after the call.
             Marshal.FreeBSTR(sb);
-            // Returns true whatever SystemParametersInfo reports.
-            return true;
+            // Returns what SystemParametersInfo reports.
+            return result;
         }
 
         /// <summary>
@@ -894,6 +894,8 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
             {
                 fFlags &= ~0b100;
             }
+
+            _shellBagsKey.Set("FFlags", fFlags);
         }
     }
 }
