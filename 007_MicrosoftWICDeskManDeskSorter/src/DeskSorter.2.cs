@@ -98,19 +98,22 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
                         TaskContinuationOptions.None,
                         _schedulers?[x.Id]?.ExclusiveScheduler));
 
-                _deskItemMonitorTask = Task.Run(async () => await DeskItemChangeMonitor(_autoSortCancelTokenSource.Token), _autoSortCancelTokenSource.Token);
+                // The token is read here, not inside the lambda, so a later reconfiguration cannot
+                // hand this loop its successor's token or a null source.
+                var token = _autoSortCancelTokenSource.Token;
+                _deskItemMonitorTask = Task.Run(async () => await DeskItemChangeMonitor(token), token);
             }
         }
 
         public bool ApplyProfile(Profile profile)
         {
             bool hr = SetProfile(profile);
-            // Results are OR-combined, so the call reports success if any single step succeeded.
-            hr |= SetWallpaper(profile.ImageProfile.ImagePath, WallpaperStyle.Stretch);
+            // Results are AND-combined, so the call reports success only if every step succeeded.
+            hr &= SetWallpaper(profile.ImageProfile.ImagePath, WallpaperStyle.Stretch);
                 
             if (EnableAutoSort)
             {
-                hr |= TriggerSort();
+                hr &= TriggerSort();
             }
 
             return hr;
