@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.WIC.DeskMan.Common.Schema;
 using Microsoft.WIC.DeskMan.FolderService;
+using Microsoft.WIC.DeskMan.FolderService.Extensions;
 using Microsoft.WIC.DeskMan.FolderService.Interfaces;
 using Microsoft.WIC.DeskMan.FolderService.Schema;
 using Xunit;
@@ -78,9 +80,15 @@ namespace DeskMan.Tests
         public void CacheLooksUpByNameAndFollowsCreateAndDelete()
         {
             Make("old.txt");
-            var cache = new FileObjectCache<FileProperties>(new TempDirConsumer(_dir));
+            var provider = new ServiceCollection()
+                .AddFolderService()
+                .AddSingleton<IFileObjectConsumer<FileProperties>>(new TempDirConsumer(_dir))
+                .BuildServiceProvider();
+            var cache = provider.GetRequiredService<IFileObjectCache<FileProperties>>();
+            var monitor = provider.GetRequiredService<IFolderMonitor>();
+            Assert.Same(cache, monitor);
             var added = new List<string>();
-            cache.OnItemAdd += added.Add;
+            monitor.OnItemAdd += added.Add;
 
             Assert.Equal(FileType.Document, cache.Lookup("old.txt", FileObjectLookupType.ByBaseName)?.FileType);
             Assert.Null(cache.Lookup("new.png", FileObjectLookupType.ByBaseName));

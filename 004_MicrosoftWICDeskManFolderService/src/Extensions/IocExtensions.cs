@@ -8,14 +8,16 @@ namespace Microsoft.WIC.DeskMan.FolderService.Extensions
     public static class IocExtensions
     {
         /// <summary>
-        /// Registers the services as singletons with the DI container.
+        /// Registers the services as singletons with the DI container; the monitor and the cache
+        /// are one FileObjectCache.
         /// </summary>
         public static IServiceCollection AddFolderService(this IServiceCollection serviceCollection)
         {
             return serviceCollection
                 .AddSingleton<KnownFileExtensionCache>()
-                .AddSingleton<IFolderMonitor, FileObjectCache<FileProperties>>()
-                .AddSingleton<IFileObjectCache<FileProperties>, FileObjectCache<FileProperties>>()
+                .AddSingleton<FileObjectCache<FileProperties>>()
+                .AddSingleton<IFolderMonitor>(x => x.GetRequiredService<FileObjectCache<FileProperties>>())
+                .AddSingleton<IFileObjectCache<FileProperties>>(x => x.GetRequiredService<FileObjectCache<FileProperties>>())
                 .AddSingleton<IItemClassifier, DeskFolderService>()
                 .AddSingleton<IFileObjectConsumer<FileProperties>, FileObjectConsumer>();
         }
