@@ -51,7 +51,15 @@ namespace Microsoft.WIC.DeskMan.FolderService
             // and force a rescan.
             _watchers = paths.Select(x => CreateWatcher(x)).ToList();
 
-            InitializeCache(paths);
+            try
+            {
+                InitializeCache(paths);
+            }
+            catch
+            {
+                _watchers.ForEach(x => x.Dispose());
+                throw;
+            }
 
             _lookupGens = Enum.GetValues<FileObjectLookupType>().ToDictionary(x => x, x => ulong.MinValue);
 
@@ -113,6 +121,7 @@ namespace Microsoft.WIC.DeskMan.FolderService
                 // A path that no longer exists makes CreateObject throw; the catch then drops the
                 // event and OnItemAdd is not raised.
                 _cache.AddOrUpdate(path, _consumer.CreateObject(path), (k,v) => _consumer.CreateObject(k));
+                ++_generation;
 
                 OnItemAdd?.Invoke(path);
 
@@ -133,26 +142,24 @@ namespace Microsoft.WIC.DeskMan.FolderService
                 Filter = string.Empty
             };
 
-            // Each handler bumps the generation before touching the cache so the next Lookup
-            // rebuilds its index.
+            // Each change bumps the generation after touching the cache (SafeAdd before raising
+            // OnItemAdd), so a Lookup that built its index in between rebuilds it on the next call.
             watcher.Deleted += (s, e) =>
             {
-                ++_generation;
                 Invalidate(e.FullPath);
+                ++_generation;
             };
 
             watcher.Renamed += (s, e) =>
             {
-                ++_generation;
                 Invalidate(e.OldFullPath);
+                ++_generation;
 
                 SafeAdd(e.FullPath);
             };
 
             watcher.Created += (s, e) =>
             {
-                ++_generation;
-
                 SafeAdd(e.FullPath);
             };
 
