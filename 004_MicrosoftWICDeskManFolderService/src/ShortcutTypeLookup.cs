@@ -1,6 +1,7 @@
 namespace Microsoft.WIC.DeskMan.FolderService
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
 
@@ -18,7 +19,8 @@ namespace Microsoft.WIC.DeskMan.FolderService
         public static FileType Lookup(string path)
         {
             // Loops so a shortcut pointing at another .lnk is followed again; a cycle of shortcuts
-            // never ends.
+            // ends as Unknown when it reaches a shortcut already followed.
+            var followed = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             while (true)
             {
                 var extension = Path.GetExtension(path).ToUpper();
@@ -30,6 +32,11 @@ namespace Microsoft.WIC.DeskMan.FolderService
                         return FileType.Shortcut;
 
                     case ".LNK":
+                        if (!followed.Add(path))
+                        {
+                            return FileType.Unknown;
+                        }
+
                         try
                         {
                             // An empty target path has no extension and so falls through to
