@@ -43,7 +43,7 @@ namespace Microsoft.WIC.DeskMan.Common
 
         /// <summary>
         /// A stored value of the wrong type throws InvalidCastException on the cast; that value is
-        /// deleted so the next read falls back to the default.
+        /// deleted so the next read falls back to the default, unless the key is read-only.
         /// </summary>
         public T GetPropertySafe<T>(T defaultValue = default, [CallerMemberName] string name = null)
         {
@@ -53,7 +53,14 @@ namespace Microsoft.WIC.DeskMan.Common
             }
             catch (System.InvalidCastException)
             {
-                _subkey.DeleteValue(name);
+                try
+                {
+                    _subkey.DeleteValue(name);
+                }
+                catch (System.UnauthorizedAccessException)
+                {
+                    // A read-only key keeps the value
+                }
             }
             catch (System.Exception)
             {
