@@ -27,7 +27,10 @@ internal class AsyncResult : IAsyncResult
         }
     }
 
-    public bool CompletedSynchronously => IsCompleted;
+    /// <summary>
+    /// The delegate always runs on the thread pool.
+    /// </summary>
+    public bool CompletedSynchronously => false;
 
     internal Exception Exception { get; set; }
 }
