@@ -1,5 +1,4 @@
 using Microsoft.UI.Xaml;
-using Microsoft.WIC.DeskMan.Common;
 
 using PInvoke;
 
@@ -84,7 +83,7 @@ namespace Microsoft.WIC.Common
                        {
                            if (windowThreadProcessId != IntPtr.Zero)
                            {
-                               _ = Win32.CloseHandle(windowThreadProcessId);
+                               _ = Microsoft.WIC.DeskMan.Common.Win32.CloseHandle(windowThreadProcessId);
                            }
                        }
 
