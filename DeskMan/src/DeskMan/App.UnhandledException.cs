@@ -35,8 +35,7 @@ namespace DeskMan
         {
             // ExceptionObject need not be an Exception; such objects are passed as null and logged
             // as unknown.
-            UnhandledExceptionHandler(e.ExceptionObject is Exception ? (Exception)e.ExceptionObject : null,
-                                      e.IsTerminating);
+            UnhandledExceptionHandler(e.ExceptionObject as Exception, e.IsTerminating);
         }
 
         private void UnhandledExceptionHandler(Exception ex, bool isTerminating)

@@ -32,30 +32,28 @@ namespace Microsoft.WIC.Common
         /// </summary>
         protected bool CheckUniqueOrUnhide()
         {
-            string fullPath = null;
-
             // Get a handle to the current process so that we can compare it when we get to it.
             Process current = Process.GetCurrentProcess();
-            fullPath = current.MainModule.FileName;
+            string fullPath = current.MainModule.FileName;
 
             var unique = true;
             User32.EnumWindows(
                    (IntPtr hWnd, IntPtr lParam) =>
                    {
-                       IntPtr windowThreadProcessId = IntPtr.Zero;
+                       IntPtr processHandle = IntPtr.Zero;
                        string sFileName = string.Empty;
-                       int currentPid;
+                       int windowPid;
 
                        // Get the target window's process id
-                       User32.GetWindowThreadProcessId(hWnd, out currentPid);
+                       User32.GetWindowThreadProcessId(hWnd, out windowPid);
 
                        // MainModule throws for processes this one cannot open; the catch keeps one
                        // such window from ending the enumeration.
                        try
                        {
                            // Try to access the process from the pid
-                           windowThreadProcessId = WindowNative.GetProcessHandleFromHwnd(hWnd);
-                           Process windowProcess = Process.GetProcessById(currentPid);
+                           processHandle = WindowNative.GetProcessHandleFromHwnd(hWnd);
+                           Process windowProcess = Process.GetProcessById(windowPid);
 
                            // Get the full path of the window's process
                            sFileName = windowProcess.MainModule.FileName;
@@ -68,7 +66,7 @@ namespace Microsoft.WIC.Common
 
                            // A window of another instance: ask it to show itself (menu id 3 only
                            // shows the window), and this instance exits.
-                           if (currentPid != current.Id)
+                           if (windowPid != current.Id)
                            {
                                User32.PostMessage(hWnd, (User32.WindowMessage)BaseWindow.WM_DESKMAN_MENU, (IntPtr)3, IntPtr.Zero);
                                unique = false;
@@ -81,9 +79,9 @@ namespace Microsoft.WIC.Common
                        }
                        finally
                        {
-                           if (windowThreadProcessId != IntPtr.Zero)
+                           if (processHandle != IntPtr.Zero)
                            {
-                               _ = Microsoft.WIC.DeskMan.Common.Win32.CloseHandle(windowThreadProcessId);
+                               _ = Microsoft.WIC.DeskMan.Common.Win32.CloseHandle(processHandle);
                            }
                        }
 

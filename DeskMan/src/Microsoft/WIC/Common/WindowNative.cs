@@ -61,7 +61,7 @@ namespace Microsoft.WIC.Common
             float dpi = User32.GetDpiForWindow(hwnd);
             // For example, 830 at 144 DPI gives a factor of 1.5 and a width of 1245; the int cast
             // truncates any fraction.
-            float scalingFactor = (float)dpi / 96;
+            float scalingFactor = dpi / 96;
             width = (int)(width * scalingFactor);
             height = (int)(height * scalingFactor);
             // SWP_NOMOVE makes the 0,0 position ignored, so only the size changes; HWND_TOP also
