@@ -182,10 +182,10 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
                 .All(x => x);
         }
 
-        private bool SortNewItemsInBox(Guid sortResult, IEnumerable<string> newPaths, List<Box> boxes)
+        private bool SortNewItemsInBox(Guid boxId, IEnumerable<string> newPaths, List<Box> boxes)
         {
             var box = boxes?
-                .Where(x => x.Id == sortResult)
+                .Where(x => x.Id == boxId)
                 .FirstOrDefault();
             if (box == null)
             {
@@ -206,7 +206,7 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
             var iconSpacing = _desk.GetIconSpacing(false);
             // Rectangles of all icons that were already on the desktop, sized by icon spacing, so
             // new icons are placed without overlapping them.
-            var newIconRects = deskItemLookup
+            var occupiedIconRects = deskItemLookup
                 .Where(x => !newFilenames.Contains(x.Key))
                 .SelectMany(x => x, (_, y) => CreateIconRect(y.Position.X, y.Position.Y, iconSpacing))
                 .ToList();
@@ -225,10 +225,10 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
                 {
                     newPosition = placer.GetItemPosition();
                     rect = CreateIconRect(newPosition.X, newPosition.Y, iconSpacing);
-                } while (!newIconRects.All(x => !x.Overlaps(ref rect)));
+                } while (!occupiedIconRects.All(x => !x.Overlaps(ref rect)));
 
                 _desk.SetPositionByIndex(newPosition, di.Index);
-                newIconRects.Add(rect);
+                occupiedIconRects.Add(rect);
             }
 
             return true;
@@ -273,15 +273,15 @@ namespace Microsoft.WIC.DeskMan.DeskSorter
 
         private (HashSet<DeskItem>, int) GetDeskItems()
         {
-            var oldHash = _desk.GetDeskItems(
+            var items = _desk.GetDeskItems(
                 GetDeskItemsFlags.Name | GetDeskItemsFlags.Position,
                 x => x.Where(i => i.IsOnDesktop).ToHashSet(DeskItem.FileNameEqualityComparer));
             // XOR of filename hash codes is order-independent, so the same set of names always
             // gives the same sum regardless of enumeration order; together with the count it gives
             // a cheap change check before the full set comparison.
-            var hashSum = oldHash.Aggregate(0, (h, x) => h = h ^ x.Filename.GetHashCode());
+            var hashSum = items.Aggregate(0, (h, x) => h ^ x.Filename.GetHashCode());
 
-            return (oldHash, hashSum);
+            return (items, hashSum);
         }
 
         private async Task DeskItemChangeMonitor(CancellationToken cancellationToken)

@@ -148,7 +148,7 @@ namespace Microsoft.WIC.DeskMan.DeskSorter.Extensions
             {
                 return new List<int>();
             }
-            var path = new int[count];
+            var queue = new int[count];
             var l = 0;
             var r = 0;
             var parents = new int[count];
@@ -159,15 +159,15 @@ namespace Microsoft.WIC.DeskMan.DeskSorter.Extensions
                 parents[i] = -1;
             }
             parents[source] = -2; // mark as visited
-            path[r++] = source;
+            queue[r++] = source;
 
             while (l < r)
             {
                 for (var i = 0; i < count; i++)
                 {
-                    if (parents[i] != -1 || !adjacent[path[l], i]) continue;
-                    path[r++] = i;
-                    parents[i] = path[l];
+                    if (parents[i] != -1 || !adjacent[queue[l], i]) continue;
+                    queue[r++] = i;
+                    parents[i] = queue[l];
                 }
                 ++l;
                 // Checked after each node is expanded, so the search stops as soon as the target

@@ -150,16 +150,16 @@ namespace Microsoft.WIC.DeskMan.VirtualDesktop.ViewModels
             var desktops = _service.GetDesktops();
             // Keyed by desktop Id, so names held in the list can be carried onto the freshly read
             // desktops.
-            var oldDesktops = desktops.ToDictionary(x => x.Id, x => x);
+            var desktopsById = desktops.ToDictionary(x => x.Id, x => x);
 
             // Load specify name from virtual desktop model
             foreach (var item in Desktops)
             {
                 // A name is copied from the list only when the registry holds no user-set name; a
                 // user-set name read from the registry takes precedence.
-                if (oldDesktops.TryGetValue(item.Id, out var old) && !_service.HasModifiedName(old.Id))
+                if (desktopsById.TryGetValue(item.Id, out var desktop) && !_service.HasModifiedName(desktop.Id))
                 {
-                    old.Name = item.Name;
+                    desktop.Name = item.Name;
                 }
             }
 
