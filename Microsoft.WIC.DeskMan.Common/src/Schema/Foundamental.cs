@@ -22,8 +22,6 @@ namespace Microsoft.WIC.DeskMan.Common.Schema
             this.Rectangle = Rectangle;
             // Alpha 1 of 255 makes the default colour nearly transparent white.
             this.Color = Windows.UI.Color.FromArgb(1, 255, 255, 255);
-            // Assigns the property to itself, so Opacity stays at its default of 0.
-            this.Opacity = Opacity;
         }
         public System.Guid Id { get; }
         public string Name { get; set; }

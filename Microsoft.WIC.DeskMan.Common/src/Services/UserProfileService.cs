@@ -56,7 +56,6 @@ namespace Microsoft.WIC.DeskMan.Common.Services
             }
 
             var prefPath = Path.Combine(DESTINATION_DIR, PREFERENCES_FILE_NAME);
-            var dataFolder = ApplicationData.Current.LocalFolder;
 
             if (ValidatePrefrences(prefPath) && IsLatestVersion())
             {

@@ -74,7 +74,7 @@ namespace Microsoft.WIC.DeskMan.ViewModels.Models
             if (!load)
             {
                 // Update last modified time.
-                _preferences.LastMofiedTime = ((int)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds).ToString();
+                _preferences.LastMofiedTime = ((int)DateTime.UtcNow.Subtract(DateTime.UnixEpoch).TotalSeconds).ToString();
 
                 // Update UI
                 this.Updated?.Invoke(this, new EventArgs());

@@ -133,7 +133,7 @@ namespace Microsoft.WIC.DeskMan.ViewModels.Models
                 _preferences.SelectedProfileId = SelectedProfileId;
             }
 
-            _preferences.LastMofiedTime = ((int)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds).ToString();
+            _preferences.LastMofiedTime = ((int)DateTime.UtcNow.Subtract(DateTime.UnixEpoch).TotalSeconds).ToString();
 
             if (this.Updated != null)
             {

@@ -89,7 +89,6 @@ namespace Microsoft.WIC.DeskMan.ViewModels.Models
             if (shortcuts?.Count >= 2)
             {
                 bool firstFlag = false;
-                bool secFlag = false;
                 foreach (var s in shortcuts)
                 {
                     // The first part overwrites fsModifiers; a key placed first is ignored.
@@ -135,7 +134,7 @@ namespace Microsoft.WIC.DeskMan.ViewModels.Models
                         {
                             // Enum.TryParse also takes numeric text, so "65" is read as a key
                             // value.
-                            if (!secFlag && Enum.TryParse(typeof(VirtualKey), s, out var itemVk))
+                            if (Enum.TryParse(typeof(VirtualKey), s, out var itemVk))
                             {
                                 vk = (uint)(VirtualKey)itemVk;
                                 break;

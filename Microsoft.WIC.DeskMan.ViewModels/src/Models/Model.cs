@@ -64,7 +64,7 @@ namespace Microsoft.WIC.DeskMan.ViewModels.Models
         {
             // Writes the timestamp again at the root level, as the child model only stamped its
             // own section.
-            _preferences.LastMofiedTime = ((int)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds).ToString();
+            _preferences.LastMofiedTime = ((int)DateTime.UtcNow.Subtract(DateTime.UnixEpoch).TotalSeconds).ToString();
             _service.SavePreferences();
         }
     }

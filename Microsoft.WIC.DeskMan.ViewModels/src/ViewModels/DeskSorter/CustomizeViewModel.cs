@@ -199,7 +199,7 @@ namespace Microsoft.WIC.DeskMan.ViewModels.ViewModels.DeskSorter
         {
             // The opacity becomes the alpha byte: 0.5 gives 127 (truncated), 1.0 gives 255. The
             // caller's colour is a copy, so it is left unchanged.
-            color.A = (byte)((double)255 * opacity);
+            color.A = (byte)(255 * opacity);
             return new SolidColorBrush(color);
         }
 
