@@ -159,10 +159,10 @@ namespace Microsoft.WIC.DeskMan.Common.Schema
                 Boxes = boxes,
                 Rules = new List<SortRule>()
                 {
-                    new SortRule(RuleType.ByFileType, Schema.FileType.Program.ToString(), boxes[0].Id),
-                    new SortRule(RuleType.ByFileType, Schema.FileType.File.ToString(), boxes[1].Id),
-                    new SortRule(RuleType.ByFileType, Schema.FileType.Folder.ToString(), boxes[2].Id),
-                    new SortRule(RuleType.ByFileType, Schema.FileType.All.ToString(), boxes[3].Id),
+                    new SortRule(RuleType.File, Schema.FileType.Program.ToString(), boxes[0].Id),
+                    new SortRule(RuleType.File, Schema.FileType.File.ToString(), boxes[1].Id),
+                    new SortRule(RuleType.File, Schema.FileType.Folder.ToString(), boxes[2].Id),
+                    new SortRule(RuleType.File, Schema.FileType.All.ToString(), boxes[3].Id),
                 }
             };
         }

@@ -156,7 +156,7 @@ namespace Microsoft.WIC.DeskMan.ViewModels.ViewModels.DeskSorter
         public BoxViewModel AddBox(Box box)
         {
             _model.CustomizeProfile.Boxes.Add(box);
-            var rule = new SortRule(RuleType.Filter, FileType.ALL.ToString(), box.Id);
+            var rule = new SortRule(RuleType.File, FileType.ALL.ToString(), box.Id);
             _model.CustomizeProfile.Rules.Add(rule);
             // Having a box again makes the "add at least one zone" error obsolete, so it is
             // cleared here.
