@@ -94,13 +94,13 @@ namespace Microsoft.WIC.DeskMan.ViewModels.Models
         /// </summary>
         private void InitializeHotkeyManager()
         {
-            var item1 = _preferences.ShortcutsList.FirstOrDefault(x => x.Id == "2") ?? new ShortcutKey();
-            var (item1FsModifiers, item1Vk) = _manager.GetCombinedHotkeys(item1.Shortcut.Split("+").ToList());
-            _manager.RegisterHotKey(int.Parse(item1.Id), item1FsModifiers, item1Vk);
+            var newDesktopKey = _preferences.ShortcutsList.FirstOrDefault(x => x.Id == "2") ?? new ShortcutKey();
+            var (newDesktopFsModifiers, newDesktopVk) = _manager.GetCombinedHotkeys(newDesktopKey.Shortcut.Split("+").ToList());
+            _manager.RegisterHotKey(int.Parse(newDesktopKey.Id), newDesktopFsModifiers, newDesktopVk);
 
-            var item2 = _preferences.ShortcutsList.FirstOrDefault(x => x.Id == "3") ?? new ShortcutKey();
-            var (item2FsModifiers, item2Vk) = _manager.GetCombinedHotkeys(item2.Shortcut.Split("+").ToList());
-            _manager.RegisterHotKey(int.Parse(item2.Id), item2FsModifiers, item2Vk);
+            var lastDesktopKey = _preferences.ShortcutsList.FirstOrDefault(x => x.Id == "3") ?? new ShortcutKey();
+            var (lastDesktopFsModifiers, lastDesktopVk) = _manager.GetCombinedHotkeys(lastDesktopKey.Shortcut.Split("+").ToList());
+            _manager.RegisterHotKey(int.Parse(lastDesktopKey.Id), lastDesktopFsModifiers, lastDesktopVk);
         }
     }
 }
